@@ -178,7 +178,7 @@ namespace FileJugglerControls
                 
                 newFolderBackground = new ImageBrush
                 {
-                    ImageSource = new BitmapImage(new System.Uri("pack://application:,,,/Resources/NewFolder.png")),
+                    ImageSource = new BitmapImage(new System.Uri("pack://application:,,,/FileJugglerControls;component/Resources/NewFolder.png")),
                     AlignmentX = AlignmentX.Left,
                     Stretch = Stretch.None,
                     ViewboxUnits = BrushMappingMode.Absolute,
