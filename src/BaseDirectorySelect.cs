@@ -61,6 +61,7 @@ namespace FileJugglerControls
 
             // SelectedShellFolder is refreshed before the text and icon updates, because both read
             // it.
+            selectControlBase.SelectedShellFolder?.Dispose();
             selectControlBase.SelectedShellFolder = PathHelper.GetShellFolder((string)e.NewValue);
 
             selectControlBase.UpdateTextboxText();
@@ -73,24 +74,29 @@ namespace FileJugglerControls
 
         private void BrowseButtonClick(object sender, RoutedEventArgs e)
         {
-            var dialog = new CommonOpenFileDialog
+            using (var dialog = new CommonOpenFileDialog
             {
                 IsFolderPicker = true,
                 Multiselect = false,
                 EnsureReadOnly = false,
                 AllowNonFileSystemItems = AllowNonFileSystemItems
-            };
-
-            // The initial folder is only set for an existing directory, so typed paths with
-            // variables or not-yet-created folders open the dialog at its default location.
-            if (DirectoryPath != "" && System.IO.Directory.Exists(DirectoryPath))
-                dialog.InitialDirectory = DirectoryPath;
-
-            if (dialog.ShowDialog() == CommonFileDialogResult.Ok && dialog.FileAsShellObject != null)
+            })
             {
-                // ParsingName is stored rather than a display name, so non-file-system items
-                // selected through the dialog still round-trip through GetShellFolder.
-                DirectoryPath = dialog.FileAsShellObject.ParsingName;
+                // The initial folder is only set for an existing directory, so typed paths with
+                // variables or not-yet-created folders open the dialog at its default location.
+                if (DirectoryPath != "" && System.IO.Directory.Exists(DirectoryPath))
+                    dialog.InitialDirectory = DirectoryPath;
+
+                if (dialog.ShowDialog() == CommonFileDialogResult.Ok)
+                {
+                    using (var selected = dialog.FileAsShellObject)
+                    {
+                        // ParsingName is stored rather than a display name, so non-file-system items
+                        // selected through the dialog still round-trip through GetShellFolder.
+                        if (selected != null)
+                            DirectoryPath = selected.ParsingName;
+                    }
+                }
             }
         }
 

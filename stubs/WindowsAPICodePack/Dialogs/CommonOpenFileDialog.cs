@@ -1,11 +1,12 @@
 // Stand-in for the Windows API Code Pack's CommonOpenFileDialog: the pick is handed on to
 // Windows Forms' FolderBrowserDialog.
+using System;
 using System.Windows.Forms;
 using Microsoft.WindowsAPICodePack.Shell;
 
 namespace Microsoft.WindowsAPICodePack.Dialogs
 {
-    public class CommonOpenFileDialog
+    public class CommonOpenFileDialog : IDisposable
     {
         public bool IsFolderPicker { get; set; }
 
@@ -29,6 +30,13 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
                 FileAsShellObject = ShellObject.FromParsingName(dialog.SelectedPath);
                 return CommonFileDialogResult.Ok;
             }
+        }
+
+        /// <summary>
+        /// The FolderBrowserDialog is released when ShowDialog returns, so nothing is left to free.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 

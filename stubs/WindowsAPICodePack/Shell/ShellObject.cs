@@ -1,10 +1,11 @@
 // Stand-in for the Windows API Code Pack's ShellObject and ShellFolder: it resolves real
 // file-system items only, as no shell namespace exists beside them here.
+using System;
 using System.IO;
 
 namespace Microsoft.WindowsAPICodePack.Shell
 {
-    public class ShellObject
+    public class ShellObject : IDisposable
     {
         private ShellThumbnail thumbnail;
 
@@ -47,6 +48,13 @@ namespace Microsoft.WindowsAPICodePack.Shell
                 return new ShellObject(fullPath, Path.GetFileName(fullPath));
 
             throw new FileNotFoundException("No file-system item has this parsing name.", parsingName);
+        }
+
+        /// <summary>
+        /// A file-system item holds no native handle here, so nothing is left to free.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 
