@@ -73,12 +73,7 @@ namespace FileJugglerControls
 			{
 				// Reads the text box directly, so this getter requires the template to have been
 				// applied.
-				var brush = this.pathTextBox.Background;
-				if (brush == null)
-				{
-					brush = null;
-				}
-				return brush;
+				return this.pathTextBox.Background;
 			}
 			set
 			{
