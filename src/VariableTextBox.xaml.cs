@@ -176,9 +176,8 @@ namespace FileJugglerControls
                 Padding = new Thickness(3, 0, 3, 0)
             };
 
-            // The constructor inserts the container at the pointer; the returned reference is not
-            // needed.
-            var inlineUiContainer = new InlineUIContainer(variableVisual, pointer) { BaselineAlignment = BaselineAlignment.TextBottom };
+            // The constructor inserts the container at the pointer.
+            new InlineUIContainer(variableVisual, pointer) { BaselineAlignment = BaselineAlignment.TextBottom };
         }
     }
 }
