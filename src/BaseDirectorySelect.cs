@@ -141,7 +141,7 @@ namespace FileJugglerControls
 
             // X = -3 shifts the icon 3 units right inside the text box background, leaving a small
             // left margin.
-            var buttonBackgroundViewbox = new System.Windows.Rect
+            var textboxBackgroundViewbox = new System.Windows.Rect
             {
                 X = -3,
                 Y = 0,
@@ -155,7 +155,7 @@ namespace FileJugglerControls
                 AlignmentX = AlignmentX.Left,
                 Stretch = Stretch.None,
                 ViewboxUnits = BrushMappingMode.Absolute,
-                Viewbox = buttonBackgroundViewbox
+                Viewbox = textboxBackgroundViewbox
             };
 
             return true;
@@ -174,7 +174,7 @@ namespace FileJugglerControls
             // resource image with the same 3-unit left offset.
             if (newFolderBackground == null)
             {
-                var buttonBackgroundViewbox = new System.Windows.Rect
+                var textboxBackgroundViewbox = new System.Windows.Rect
                 {
                     X = -3,
                     Y = 0,
@@ -188,7 +188,7 @@ namespace FileJugglerControls
                     AlignmentX = AlignmentX.Left,
                     Stretch = Stretch.None,
                     ViewboxUnits = BrushMappingMode.Absolute,
-                    Viewbox = buttonBackgroundViewbox
+                    Viewbox = textboxBackgroundViewbox
                 };
             }
 
